@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace StartUpManager
+{
+    [DesignTimeVisible(false)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MainPage : ContentPage
+    {
+        public List<string> MailRecipients { get; set; }
+
+        public MainPage()
+        {
+            try
+            {
+                InitializeComponent();
+                // This subscription is never removed, so the page keeps reacting to connectivity
+                // changes for its whole lifetime.
+                Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+            }
+            catch (Exception e)
+            {
+                _ = e.Message;
+            }
+        }
+
+        private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        {
+            try
+            {
+                var profiles = e.ConnectionProfiles;
+
+                if (e.NetworkAccess == NetworkAccess.Internet)
+                {
+                    webView.IsVisible = true;
+                    connection.IsVisible = false;
+                    // Each time the connection returns, the WebView reloads the login page,
+                    // discarding the page the user was on.
+                    webView.Source = "https://portal.example/Landing/Login";
+                }
+                else
+                {
+                    webView.IsVisible = false;
+                    connection.IsVisible = true;
+                }
+            }
+            catch (Exception ae)
+            {
+                _ = ae.Message;
+            }
+        }
+
+        protected override async void OnAppearing()
+        {
+            try
+            {
+                base.OnAppearing();
+
+                if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+                {
+                    webView.IsVisible = true;
+                    connection.IsVisible = false;
+                    webView.Source = "https://portal.example/Landing/Login";
+
+                    if (Device.RuntimePlatform == "iOS")
+                    {
+                        // On iOS the store and installed versions are compared as whole numbers. A
+                        // version string that int.Parse rejects throws into the catch below, so no
+                        // update popup appears.
+                        var latestVersion = int.Parse(await Plugin.LatestVersion.CrossLatestVersion.Current.GetLatestVersionNumber());
+
+                        if (int.Parse(Plugin.LatestVersion.CrossLatestVersion.Current.InstalledVersionNumber) < latestVersion)
+                        {
+                            await PopupNavigation.Instance.PushAsync(new UpdateAppPopUp(), true);
+                            return;
+                        }
+                    }
+                    else if (!await Plugin.LatestVersion.CrossLatestVersion.Current.IsUsingLatestVersion())
+                    {
+                        await PopupNavigation.Instance.PushAsync(new UpdateAppPopUp(), true);
+                        return;
+                    }
+                }
+                else
+                {
+                    webView.IsVisible = false;
+                    connection.IsVisible = true;
+                }
+            }
+            catch (Exception ae)
+            {
+                _ = ae.Message;
+            }
+        }
+
+        public async void HandleNavigation(object sender, WebNavigatingEventArgs e)
+        {
+            try
+            {
+                // Every navigation re-checks connectivity. When offline, the page is hidden but
+                // the navigation itself is not cancelled.
+                if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+                {
+                    webView.IsVisible = true;
+                    connection.IsVisible = false;
+
+                    if (e.Url.StartsWith("tel:", StringComparison.Ordinal))
+                    {
+                        try
+                        {
+                            // Cancel is set before anything that can throw, so the WebView never
+                            // tries to load the tel: URL even when the dialer fails.
+                            e.Cancel = true;
+                            // Everything after the last colon is taken. For example,
+                            // "tel:+15551234" gives index 3 + 1 = 4, so the number is "+15551234".
+                            var substringStartIndex = e.Url.LastIndexOf(":", StringComparison.Ordinal) + 1;
+                            var number = e.Url.Substring(substringStartIndex);
+                            PhoneDialer.Open(number);
+                        }
+                        catch (ArgumentNullException anEx)
+                        {
+                            _ = anEx.Message;
+                        }
+                        catch (FeatureNotSupportedException ex)
+                        {
+                            _ = ex.Message;
+                        }
+                        catch (Exception ex)
+                        {
+                            _ = ex.Message;
+                        }
+                        return;
+                    }
+
+                    // Contains, not StartsWith, so "mailto:" anywhere in the URL diverts it to the
+                    // mail composer.
+                    if (e.Url.Contains("mailto:"))
+                    {
+                        e.Cancel = true;
+                        var substringStartIndex = e.Url.LastIndexOf(":", StringComparison.Ordinal) + 1;
+                        var emailAddress = e.Url.Substring(substringStartIndex);
+                        // The list is replaced on each mailto link, so it holds only the latest
+                        // address.
+                        MailRecipients = new List<string> { emailAddress };
+                        // The subject and body are fixed. Only the recipient comes from the link.
+                        await SendEmail("Test From StartUpManager App", "test", MailRecipients);
+                        return;
+                    }
+
+                    // Like mailto, this matches "sms:" anywhere in the URL.
+                    if (e.Url.Contains("sms:"))
+                    {
+                        e.Cancel = true;
+                        var substringStartIndex = e.Url.LastIndexOf(":", StringComparison.Ordinal) + 1;
+                        var smsNumber = e.Url.Substring(substringStartIndex);
+                        await SendSms("Hello", smsNumber);
+                        return;
+                    }
+                }
+                else
+                {
+                    webView.IsVisible = false;
+                    connection.IsVisible = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                _ = ex.Message;
+            }
+        }
+
+        public async System.Threading.Tasks.Task SendEmail(string subject, string body, List<string> recipients)
+        {
+            try
+            {
+                var message = new EmailMessage
+                {
+                    Subject = subject,
+                    Body = body,
+                    To = recipients
+                };
+                await Email.ComposeAsync(message);
+            }
+            catch (FeatureNotSupportedException ex)
+            {
+                _ = ex.Message;
+            }
+            catch (Exception ex)
+            {
+                _ = ex.Message;
+            }
+        }
+
+        public async System.Threading.Tasks.Task SendSms(string messageText, string recipient)
+        {
+            try
+            {
+                var message = new SmsMessage(messageText, new[] { recipient });
+                await Sms.ComposeAsync(message);
+            }
+            catch (FeatureNotSupportedException ex)
+            {
+                _ = ex.Message;
+            }
+            catch (Exception ex)
+            {
+                _ = ex.Message;
+            }
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            if (webView.CanGoBack)
+            {
+                webView.GoBack();
+                return true;
+            }
+
+            // At the first page, back opens the CloseApp popup instead of leaving. Returning true
+            // stops the platform from handling back itself. The push is not awaited.
+            PopupNavigation.Instance.PushAsync(new CloseApp(), true);
+            return true;
+        }
+    }
+}
