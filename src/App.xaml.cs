@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace StartUpManager
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Xamarin.Forms.Application
     {
         public App()

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace StartUpManager
 {
     [XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    [XamlFilePath("CloseApp.xaml")]
     public partial class CloseApp : Rg.Plugins.Popup.Pages.PopupPage
     {
         public CloseApp()
