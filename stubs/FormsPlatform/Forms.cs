@@ -37,7 +37,8 @@ namespace Xamarin.Forms
 
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
 
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => throw new NotSupportedException();
+            // Every named size is the phone's usual body text size.
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
 
             public Ticker CreateTicker() => throw new NotSupportedException();
 
