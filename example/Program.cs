@@ -29,13 +29,12 @@ PrintState();
 string line;
 while ((line = Console.ReadLine()) != null)
 {
-    var button = PopupNavigation.Instance.PopupStack.LastOrDefault()?.Descendants().OfType<Button>()
-        .FirstOrDefault(b => b.Text == line);
     if (line == "offline" || line == "online")
         Connectivity.NetworkAccess = line == "offline" ? NetworkAccess.None : NetworkAccess.Internet;
     else if (line == "back")
         page.SendBackButtonPressed();
-    else if (button != null)
+    else if (PopupNavigation.Instance.PopupStack.LastOrDefault()?.Descendants().OfType<Button>()
+        .FirstOrDefault(b => b.Text == line) is Button button)
         button.SendClicked();
     else
     {
