@@ -23,7 +23,11 @@ namespace StartUpManager.Tests
 
         private WebView WebView => page.FindByName<WebView>("webView");
 
-        private bool LabelShown => page.FindByName<Label>("connection").IsVisible;
+        private bool LabelShown
+        {
+            get => page.FindByName<Label>("connection").IsVisible;
+            set => page.FindByName<Label>("connection").IsVisible = value;
+        }
 
         private string[] Lines => output.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
 
@@ -66,14 +70,18 @@ namespace StartUpManager.Tests
         [Fact]
         public void AppearingShowsLoginPageOnlineAndLabelOffline()
         {
-            Start();
-            Assert.True(WebView.IsVisible);
-            Assert.Equal(LoginUrl, ((UrlWebViewSource)WebView.Source).Url);
-            Assert.False(LabelShown);
-
             Start(access: NetworkAccess.None);
             Assert.False(WebView.IsVisible);
             Assert.True(LabelShown);
+
+            Start();
+            page.SendDisappearing();
+            WebView.IsVisible = false;
+            LabelShown = true;
+            page.SendAppearing();
+            Assert.True(WebView.IsVisible);
+            Assert.Equal(LoginUrl, ((UrlWebViewSource)WebView.Source).Url);
+            Assert.False(LabelShown);
         }
 
         [Theory]
@@ -152,12 +160,18 @@ namespace StartUpManager.Tests
         public void OtherLinksAndLinksOfflineLoadInWebView()
         {
             Start(access: NetworkAccess.None);
+            WebView.IsVisible = true;
+            LabelShown = false;
             Assert.False(Navigate("tel:+15551234"));
             Assert.False(WebView.IsVisible);
             Assert.True(LabelShown);
 
             Start();
+            WebView.IsVisible = false;
+            LabelShown = true;
             Assert.False(Navigate("https://portal.example/page2"));
+            Assert.True(WebView.IsVisible);
+            Assert.False(LabelShown);
             Assert.Empty(Lines);
         }
 
