@@ -69,12 +69,10 @@ namespace StartUpManager
 
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        // On iOS the store and installed versions are compared as whole numbers. A
-                        // version string that int.Parse rejects throws into the catch below, so no
-                        // update popup appears.
-                        var latestVersion = int.Parse(await Plugin.LatestVersion.CrossLatestVersion.Current.GetLatestVersionNumber());
+                        // On iOS the store and installed versions are compared here, part by part.
+                        var latestVersion = ParseVersion(await Plugin.LatestVersion.CrossLatestVersion.Current.GetLatestVersionNumber());
 
-                        if (int.Parse(Plugin.LatestVersion.CrossLatestVersion.Current.InstalledVersionNumber) < latestVersion)
+                        if (ParseVersion(Plugin.LatestVersion.CrossLatestVersion.Current.InstalledVersionNumber) < latestVersion)
                         {
                             await PopupNavigation.Instance.PushAsync(new UpdateAppPopUp(), true);
                             return;
@@ -226,5 +224,9 @@ namespace StartUpManager
             PopupNavigation.Instance.PushAsync(new CloseApp(), true);
             return true;
         }
+
+        // A version such as "2" has one part, and System.Version needs at least two.
+        private static Version ParseVersion(string version) =>
+            Version.Parse(version.Contains(".") ? version : version + ".0");
     }
 }

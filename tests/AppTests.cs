@@ -88,7 +88,8 @@ namespace StartUpManager.Tests
         [InlineData("Android", "1.0", "1.1", true)]
         [InlineData("Android", "1.0", "1.0", false)]
         [InlineData("iOS", "1", "2", true)]
-        [InlineData("iOS", "1.0", "2", false)]
+        [InlineData("iOS", "1.9", "1.10", true)]
+        [InlineData("iOS", "1.10", "1.10", false)]
         public void UpdatePopupShowsWhenStoreHasNewerVersion(string platform, string installed, string store, bool shown)
         {
             Start(platform, installed, store);
