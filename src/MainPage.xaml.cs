@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Web;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -140,13 +141,15 @@ namespace StartUpManager
                     if (e.Url.Contains("mailto:"))
                     {
                         e.Cancel = true;
-                        var substringStartIndex = e.Url.LastIndexOf(":", StringComparison.Ordinal) + 1;
-                        var emailAddress = e.Url.Substring(substringStartIndex);
+                        var substringStartIndex = e.Url.IndexOf(":", StringComparison.Ordinal) + 1;
+                        var link = e.Url.Substring(substringStartIndex).Split(new[] { '?' }, 2);
+                        var emailAddress = link[0];
                         // The list is replaced on each mailto link, so it holds only the latest
                         // address.
                         MailRecipients = new List<string> { emailAddress };
-                        // The subject and body are fixed. Only the recipient comes from the link.
-                        await SendEmail("Test From StartUpManager App", "test", MailRecipients);
+                        // The link's subject and body, where it has them, take the fixed ones' place.
+                        var parameters = HttpUtility.ParseQueryString(link.Length > 1 ? link[1] : "");
+                        await SendEmail(parameters["subject"] ?? "Test From StartUpManager App", parameters["body"] ?? "test", MailRecipients);
                         return;
                     }
 

@@ -145,6 +145,9 @@ namespace StartUpManager.Tests
 
             Assert.Equal(new[] { "c@d.example" }, page.MailRecipients);
             Assert.Equal("mail to c@d.example: Test From StartUpManager App / test", Lines.Last());
+
+            Assert.True(Navigate("mailto:e@f.example?subject=Hi%20there&body=See%20you"));
+            Assert.Equal("mail to e@f.example: Hi there / See you", Lines.Last());
         }
 
         [Fact]
