@@ -157,9 +157,10 @@ namespace StartUpManager
                     if (e.Url.Contains("sms:"))
                     {
                         e.Cancel = true;
-                        var substringStartIndex = e.Url.LastIndexOf(":", StringComparison.Ordinal) + 1;
-                        var smsNumber = e.Url.Substring(substringStartIndex);
-                        await SendSms("Hello", smsNumber);
+                        var substringStartIndex = e.Url.IndexOf(":", StringComparison.Ordinal) + 1;
+                        var link = e.Url.Substring(substringStartIndex).Split(new[] { '?' }, 2);
+                        var smsNumber = link[0];
+                        await SendSms(HttpUtility.ParseQueryString(link.Length > 1 ? link[1] : "")["body"] ?? "Hello", smsNumber);
                         return;
                     }
                 }

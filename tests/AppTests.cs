@@ -156,8 +156,9 @@ namespace StartUpManager.Tests
             Start();
 
             Assert.True(Navigate("sms:+15550000"));
+            Assert.True(Navigate("sms:+15550001?body=See%20you"));
 
-            Assert.Equal(new[] { "sms to +15550000: Hello" }, Lines);
+            Assert.Equal(new[] { "sms to +15550000: Hello", "sms to +15550001: See you" }, Lines);
         }
 
         [Fact]
