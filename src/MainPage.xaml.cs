@@ -136,9 +136,7 @@ namespace StartUpManager
                         return;
                     }
 
-                    // Contains, not StartsWith, so "mailto:" anywhere in the URL diverts it to the
-                    // mail composer.
-                    if (e.Url.Contains("mailto:"))
+                    if (e.Url.StartsWith("mailto:", StringComparison.Ordinal))
                     {
                         e.Cancel = true;
                         var substringStartIndex = e.Url.IndexOf(":", StringComparison.Ordinal) + 1;
@@ -153,8 +151,7 @@ namespace StartUpManager
                         return;
                     }
 
-                    // Like mailto, this matches "sms:" anywhere in the URL.
-                    if (e.Url.Contains("sms:"))
+                    if (e.Url.StartsWith("sms:", StringComparison.Ordinal))
                     {
                         e.Cancel = true;
                         var substringStartIndex = e.Url.IndexOf(":", StringComparison.Ordinal) + 1;
