@@ -34,8 +34,6 @@ namespace StartUpManager
         {
             try
             {
-                var profiles = e.ConnectionProfiles;
-
                 if (e.NetworkAccess == NetworkAccess.Internet)
                 {
                     webView.IsVisible = true;

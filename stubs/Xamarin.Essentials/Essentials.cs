@@ -8,19 +8,11 @@ namespace Xamarin.Essentials
 {
     public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
 
-    public enum ConnectionProfile { Unknown, Bluetooth, Cellular, Ethernet, WiFi }
-
     public class ConnectivityChangedEventArgs : EventArgs
     {
-        public ConnectivityChangedEventArgs(NetworkAccess access, IEnumerable<ConnectionProfile> connectionProfiles)
-        {
-            NetworkAccess = access;
-            ConnectionProfiles = connectionProfiles;
-        }
+        public ConnectivityChangedEventArgs(NetworkAccess access) => NetworkAccess = access;
 
         public NetworkAccess NetworkAccess { get; }
-
-        public IEnumerable<ConnectionProfile> ConnectionProfiles { get; }
     }
 
     public static class Connectivity
@@ -35,7 +27,7 @@ namespace Xamarin.Essentials
             set
             {
                 networkAccess = value;
-                ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(value, new ConnectionProfile[0]));
+                ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(value));
             }
         }
     }
