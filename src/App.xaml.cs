@@ -16,7 +16,7 @@ namespace StartUpManager
             }
             catch (System.Exception e)
             {
-                var m = e.Message;
+                _ = e.Message;
             }
            
         }
